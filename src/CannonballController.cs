@@ -34,6 +34,7 @@ public class CannonballController : MonoBehaviour
 		else 
 			Speed = -1.0f * ShootingSpeed;
 
+		StartCoroutine(ScreenChecker());
 	}
 
 	IEnumerator ScreenChecker()

@@ -1,0 +1,7 @@
+// Stand-in for the Play Games plug-in's invitation type, named by InvitationReceivedDelegate; no members.
+namespace GooglePlayGames.BasicApi.Multiplayer
+{
+    public class Invitation
+    {
+    }
+}
