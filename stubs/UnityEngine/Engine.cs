@@ -34,7 +34,7 @@ namespace UnityEngine
 		}
 
 		public static int frame { get; private set; }
-		public static double time { get { return frame * (double)FixedStep; } }
+		public static double time { get { return frame * 0.02; } }
 
 		// ---------------------------------------------------------------- host
 
