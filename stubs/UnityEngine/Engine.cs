@@ -372,13 +372,16 @@ namespace UnityEngine
 			Collider2D[] sides = { contact.a, contact.b };
 			for (int s = 0; s < 2; s++)
 			{
-				if (!contact.a.enabled || !contact.b.enabled || !contact.a.owner.live || !contact.b.owner.live) return;
 				Collider2D self = sides[s], other = sides[1 - s];
 				object arg = trigger ? (object)other : new Collision2D { other = other, points = new[] { new ContactPoint2D { point = contact.point } } };
 				string message = trigger ? "OnTriggerEnter2D" : "OnCollision" + phase + "2D";
-				SendTo(self.gameObject, message, arg);
 				Rigidbody2D body = BodyOf(self);
-				if (body != null && body.gameObject != self.gameObject) SendTo(body.gameObject, message, arg);
+				GameObject[] receivers = { self.gameObject, body != null && body.gameObject != self.gameObject ? body.gameObject : null };
+				foreach (GameObject receiver in receivers)
+				{
+					if (!contact.a.enabled || !contact.b.enabled || !contact.a.owner.live || !contact.b.owner.live) return;
+					if (receiver != null) SendTo(receiver, message, arg);
+				}
 			}
 		}
 
