@@ -190,9 +190,7 @@ public class ObstacleTests
 		Play.Quiet();
 		run.Frame();
 		Play.Damage.Immortal = immortal;
-		GameObject tile = GameObject.FindGameObjectsWithTag("Ground").OrderBy(t => System.Math.Abs(t.transform.position.x)).First();
-		GameObject rock = (GameObject)Object.Instantiate(Play.Environment.Rock, tile.transform.position + new Vector3(0, 0.7f, -0.1f), Quaternion.identity);
-		rock.transform.parent = tile.transform;
+		Play.RockAhead();
 		run.Wait(2);
 		Assert.Equal(immortal, Play.Knight != null);
 		Assert.Equal(immortal ? 4 : 0, Engine.Live<Rigidbody2D>().Count(b => b.name == "RockPiece(Clone)"));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +53,15 @@ static class Play
 			shot.GetComponentInChildren<CannonballController>().ShootingSpeed = Obstacles.CannonballShootingSpeed;
 		}
 		return shot;
+	}
+
+	/// <summary>A rock on the tile at the middle of the view, as the environment places one.</summary>
+	public static GameObject RockAhead()
+	{
+		GameObject tile = GameObject.FindGameObjectsWithTag("Ground").OrderBy(t => System.Math.Abs(t.transform.position.x)).First();
+		GameObject rock = (GameObject)Object.Instantiate(Environment.Rock, tile.transform.position + new Vector3(0, 0.7f, -0.1f), Quaternion.identity);
+		rock.transform.parent = tile.transform;
+		return rock;
 	}
 
 	public static List<string> Texts()

@@ -115,9 +115,7 @@ public class ScreenTests
 		run.Frame();
 		Play.Knight.Sprinting(3);
 		Assert.NotNull(Play.Knight.GetComponentInChildren<ForceFieldScript>());
-		GameObject tile = GameObject.FindGameObjectsWithTag("Ground").OrderBy(t => System.Math.Abs(t.transform.position.x)).First();
-		GameObject rock = (GameObject)Object.Instantiate(Play.Environment.Rock, tile.transform.position + new Vector3(0, 0.7f, -0.1f), Quaternion.identity);
-		rock.transform.parent = tile.transform;
+		GameObject rock = Play.RockAhead();
 		run.Wait(2);
 		Assert.NotNull(Play.Knight);
 		Assert.False(rock.collider2D.enabled);
