@@ -13,6 +13,7 @@ public class Runner
 {
 	readonly TextWriter output;
 	int reportedSecond, soundsReported;
+	readonly double startTime = Engine.time;
 
 	/// <summary>Every sound played in the run, in order.</summary>
 	public readonly List<string> Sounds = new List<string>();
@@ -39,16 +40,19 @@ public class Runner
 		Engine.LoadLevel(GameScene.Level);
 	}
 
-	static string Stamp() { return string.Format(CultureInfo.InvariantCulture, "[{0,7:0.00}] ", Engine.time); }
+	/// <summary>Game time since this run started.</summary>
+	public double Time { get { return Engine.time - startTime; } }
+
+	string Stamp() { return string.Format(CultureInfo.InvariantCulture, "[{0,7:0.00}] ", Time); }
 
 	public void Frame()
 	{
 		Engine.Step();
 		Sounds.AddRange(AudioSource.played);
 		AudioSource.played.Clear();
-		if ((int)(Engine.time + 1e-6) > reportedSecond)
+		if ((int)(Time + 1e-6) > reportedSecond)
 		{
-			reportedSecond = (int)(Engine.time + 1e-6);
+			reportedSecond = (int)(Time + 1e-6);
 			output.WriteLine(Stamp() + Describe());
 			soundsReported = Sounds.Count;
 		}
