@@ -112,15 +112,21 @@ public class Runner
 	{
 		GameObject knight = GameObject.FindGameObjectWithTag("Player");
 		GameObject score = GameObject.FindGameObjectWithTag("GameController");
-		List<string> texts = new List<string>();
-		foreach (GUIText text in Engine.Live<GUIText>())
-			if (text.enabled && text.text != "" && text.GetComponent<ScoreController>() == null) texts.Add(text.text);
 		return "level=" + Application.loadedLevelName
 			+ " stage=" + PlayerPrefs.GetInt("Game Stage") + " pause=" + PlayerPrefs.GetInt("Pause")
 			+ " score=\"" + (score == null ? "" : score.GetComponentInChildren<ScoreController>().guiText.text) + "\""
 			+ " knight=" + (knight == null ? "dead" : knight.transform.position.ToString())
 			+ " arrows=" + Flying("Arrow") + " cannonballs=" + Flying("Cannonball")
-			+ " texts=[" + string.Join(", ", texts) + "] sounds=[" + string.Join(", ", Sounds.GetRange(soundsReported, Sounds.Count - soundsReported)) + "]";
+			+ " texts=[" + string.Join(", ", TextsShowing()) + "] sounds=[" + string.Join(", ", Sounds.GetRange(soundsReported, Sounds.Count - soundsReported)) + "]";
+	}
+
+	/// <summary>The texts showing (hints, level and power-up names, the game-over screen), less the score.</summary>
+	public static List<string> TextsShowing()
+	{
+		List<string> texts = new List<string>();
+		foreach (GUIText text in Engine.Live<GUIText>())
+			if (text.enabled && text.text != "" && text.GetComponent<ScoreController>() == null) texts.Add(text.text);
+		return texts;
 	}
 
 	// Stuck or deflected obstacles have their collider off.

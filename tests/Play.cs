@@ -64,13 +64,7 @@ static class Play
 		return rock;
 	}
 
-	public static List<string> Texts()
-	{
-		List<string> texts = new List<string>();
-		foreach (GUIText text in Engine.Live<GUIText>())
-			if (text.enabled && text.GetComponent<ScoreController>() == null) texts.Add(text.text);
-		return texts;
-	}
+	public static List<string> Texts() { return Runner.TextsShowing(); }
 
 	public static Vector3 View(float x, float y) { return Camera.main.ViewportToWorldPoint(new Vector3(x, y, 0)); }
 }
