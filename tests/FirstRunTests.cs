@@ -19,13 +19,13 @@ public class FirstRunTests
 		Assert.Contains("ArrowHitDeath", run.Sounds);
 		Assert.Contains("texts=[NewHighscore, 107, Highscore: 107]", trace);
 		Assert.Contains("log: Ad interstitial requested (1)", trace);
-		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(trace, "level 3 loaded").Count);
+		Assert.Equal(2, Play.Loads());
 		Assert.Equal(7, PlayerPrefs.GetInt("Game Stage"));
 		Assert.Equal("107", PlayerPrefs.GetString("High Score"));
 
 		Runner next = new Runner(new StringWriter());
 		next.Wait(1);
-		Assert.Empty(Play.Texts());
+		Assert.Empty(Runner.TextsShowing());
 		Assert.Equal(107, Play.Score.Highscore);
 		Assert.True(Play.Score.CurrentScore > 0);
 	}

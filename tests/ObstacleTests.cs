@@ -12,8 +12,7 @@ public class ObstacleTests
 	public void TerrainBringsGroundTypesHillsBridgesSpacedRocksTreesPowerupsAndCloudsAndTilesLeave()
 	{
 		Runner run = Play.Start(7);
-		Play.Obstacles.ActivateArrows = false;
-		Play.Obstacles.ActivateCannonballs = false;
+		Play.Quiet();
 		Play.Damage.Immortal = true;
 		Play.Environment.RockSpawnChance = 100;
 		HashSet<string> kinds = new HashSet<string>();
@@ -94,17 +93,17 @@ public class ObstacleTests
 		Play.Score.CurrentScore = 100;
 		run.Wait(0.1f);
 		Assert.Equal(1, Play.Obstacles.DifficultyLevel);
-		Assert.Contains("Level 1", Play.Texts());
+		Assert.Contains("Level 1", Runner.TextsShowing());
 		Assert.Equal(4, Play.Obstacles.ArrowShotTime);
 		Play.Score.CurrentScore = 250;
 		run.Wait(0.1f);
 		Assert.Equal(2, Play.Obstacles.DifficultyLevel);
 		Assert.Equal(2, Play.Obstacles.ArrowShotTime);
 		Assert.Equal(3, Play.Obstacles.CannonballShotTime);
-		Assert.Equal(new[] { "Level 2" }, Play.Texts());
+		Assert.Equal(new[] { "Level 2" }, Runner.TextsShowing());
 		Assert.Equal(2, run.Sounds.Count(s => s == "LevelUp"));
 		run.Wait(5.1f);
-		Assert.Empty(Play.Texts());
+		Assert.Empty(Runner.TextsShowing());
 	}
 
 	[Fact]

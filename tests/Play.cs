@@ -1,6 +1,6 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -64,7 +64,8 @@ static class Play
 		return rock;
 	}
 
-	public static List<string> Texts() { return Runner.TextsShowing(); }
+	/// <summary>How often the game scene was loaded since the run started.</summary>
+	public static int Loads() { return Regex.Matches(Trace.ToString(), "level 3 loaded").Count; }
 
 	public static Vector3 View(float x, float y) { return Camera.main.ViewportToWorldPoint(new Vector3(x, y, 0)); }
 }

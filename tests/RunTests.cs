@@ -34,18 +34,18 @@ public class RunTests
 	{
 		Runner run = Play.Start(0);
 		run.Frame();
-		Assert.Equal(new[] { "JumpHint" }, Play.Texts());
+		Assert.Equal(new[] { "JumpHint" }, Runner.TextsShowing());
 		run.Tap(0.5f, 0.5f);
 		run.Wait(0.5f);
 		run.Tap(0.5f, 0.5f);
 		run.Wait(3.5f);
-		Assert.Equal(new[] { "DoubleJumpHint" }, Play.Texts());
+		Assert.Equal(new[] { "DoubleJumpHint" }, Runner.TextsShowing());
 		run.Wait(4);
-		Assert.Equal(new[] { "MovementHint" }, Play.Texts());
+		Assert.Equal(new[] { "MovementHint" }, Runner.TextsShowing());
 		Assert.False(GameObject.FindGameObjectWithTag("PauseButton").renderer.enabled);
 		run.Wait(10.5f);
 		Assert.Equal(1, PlayerPrefs.GetInt("Game Stage"));
-		Assert.Empty(Play.Texts());
+		Assert.Empty(Runner.TextsShowing());
 	}
 
 	[Fact]
@@ -55,13 +55,13 @@ public class RunTests
 		run.Frame();
 		PlayerPrefs.SetInt("Game Stage", 1);
 		for (int i = 0; i < 1500 && PlayerPrefs.GetInt("Pause") == 0; i++) run.Frame();
-		Assert.Contains("RockHint", Play.Texts());
+		Assert.Contains("RockHint", Runner.TextsShowing());
 		run.Key(KeyCode.W);
 		Assert.Equal(1, PlayerPrefs.GetInt("Pause"));
 		run.Wait(2);
 		run.Key(KeyCode.W);
 		Assert.Equal(0, PlayerPrefs.GetInt("Pause"));
-		Assert.DoesNotContain("RockHint", Play.Texts());
+		Assert.DoesNotContain("RockHint", Runner.TextsShowing());
 		run.Wait(4.9f);
 		Assert.Equal(1, PlayerPrefs.GetInt("Game Stage"));
 		run.Wait(0.2f);
@@ -69,7 +69,7 @@ public class RunTests
 
 		PlayerPrefs.SetInt("Game Stage", 6);
 		run.Frame();
-		Assert.Contains("TutorialDoneHint", Play.Texts());
+		Assert.Contains("TutorialDoneHint", Runner.TextsShowing());
 		Assert.Equal(1, PlayerPrefs.GetInt("Pause"));
 		run.Wait(3);
 		run.Tap(0.5f, 0.5f);
@@ -84,7 +84,7 @@ public class RunTests
 	{
 		Runner run = Play.Start(7);
 		run.Wait(1);
-		Assert.Empty(Play.Texts());
+		Assert.Empty(Runner.TextsShowing());
 		Assert.Equal(7, PlayerPrefs.GetInt("Game Stage"));
 		Assert.True(GameObject.FindGameObjectWithTag("PauseButton").renderer.enabled);
 		Assert.True(Play.Score.CurrentScore > 0);

@@ -35,7 +35,7 @@ public class ScoreTests
 		run.Frame();
 		Assert.InRange(score.CurrentScore - before, 10, 11);
 		Assert.Contains("BonusPickup", run.Sounds);
-		Assert.Contains("10", Play.Texts());
+		Assert.Contains("10", Runner.TextsShowing());
 	}
 
 	[Theory]
@@ -51,8 +51,8 @@ public class ScoreTests
 		run.Wait(2.1f);
 		string high = beaten ? Play.Score.CurrentScore.ToString() : stored;
 		Assert.Equal(high, PlayerPrefs.GetString("High Score"));
-		Assert.Contains("Highscore: " + high, Play.Texts());
-		Assert.Equal(beaten, Play.Texts().Contains("NewHighscore"));
+		Assert.Contains("Highscore: " + high, Runner.TextsShowing());
+		Assert.Equal(beaten, Runner.TextsShowing().Contains("NewHighscore"));
 		Transform text = Play.Find<NewHighscoreController>("GameController").transform;
 		float scale = text.localScale.x;
 		run.Frame();
@@ -65,31 +65,29 @@ public class ScoreTests
 		Runner run = Play.Start(7);
 		Play.Quiet();
 		run.Wait(0.2f);
-		Slots().ActivatePowerup();
+		Play.Slots.ActivatePowerup();
 		run.Frame();
-		Assert.Empty(Play.Texts());
+		Assert.Empty(Runner.TextsShowing());
 		Object.Instantiate(Play.Environment.Powerup, Play.Knight.transform.position, Quaternion.identity);
 		run.Frame();
 		Assert.Contains("PowerupGrab", run.Sounds);
-		int id = Slots().Slot_FillingID;
+		int id = Play.Slots.Slot_FillingID;
 		Assert.InRange(id, 1, 4);
-		Transform slot = Slots().transform.GetChild(0), filling = Slots().transform.GetChild(1);
+		Transform slot = Play.Slots.transform.GetChild(0), filling = Play.Slots.transform.GetChild(1);
 		Assert.True(filling.position.x < slot.position.x - 5);
 		run.Wait(2);
 		Assert.Equal(slot.position.x, filling.position.x, 2);
 		run.Tap(0.06f, 0.1f);
 		run.Frame();
-		Assert.Contains(Names[id], Play.Texts());
-		Assert.Equal(0, Slots().Slot_FillingID);
-		Slots().Slot_FillingID = 2;
+		Assert.Contains(Names[id], Runner.TextsShowing());
+		Assert.Equal(0, Play.Slots.Slot_FillingID);
+		Play.Slots.Slot_FillingID = 2;
 		run.Frame();
 		run.Tap(0.06f, 0.1f);
 		run.Frame();
 		Assert.Contains("PowerupFail", run.Sounds);
-		Assert.Equal(2, Slots().Slot_FillingID);
+		Assert.Equal(2, Play.Slots.Slot_FillingID);
 	}
-
-	static PowerupSlotsController Slots() { return Play.Slots; }
 
 	[Theory]
 	[InlineData(1, 10)]
@@ -102,11 +100,11 @@ public class ScoreTests
 		Runner run = Play.Start(7);
 		Play.Quiet();
 		run.Wait(0.2f);
-		Slots().Slot_FillingID = id;
+		Play.Slots.Slot_FillingID = id;
 		run.Frame();
 		run.Tap(0.06f, 0.1f);
 		run.Wait(3);
-		Assert.Contains(Names[id], Play.Texts());
+		Assert.Contains(Names[id], Runner.TextsShowing());
 		Transform knight = Play.Knight.transform;
 		switch (id)
 		{
@@ -135,7 +133,7 @@ public class ScoreTests
 			Assert.True(Play.Score.GetComponent<ColorChangeScript>().enabled);
 			break;
 		}
-		FlashingScript indication = Slots().GetComponentInChildren<FlashingScript>();
+		FlashingScript indication = Play.Slots.GetComponentInChildren<FlashingScript>();
 		run.Wait(seconds - 3 - 2);
 		Assert.Equal(8, indication.FlashSpeed);
 		run.Wait(4);
@@ -158,9 +156,9 @@ public class ScoreTests
 		SortedSet<int> picked = new SortedSet<int>();
 		for (int i = 0; i < 60; i++)
 		{
-			Slots().ActivatePowerupSlot();
+			Play.Slots.ActivatePowerupSlot();
 			run.Frame();
-			picked.Add(Slots().Slot_FillingID);
+			picked.Add(Play.Slots.Slot_FillingID);
 		}
 		Assert.Equal(ids, picked);
 	}

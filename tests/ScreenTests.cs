@@ -1,13 +1,10 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Game over and restart, back, sound, and the public calls no script in this code makes.</summary>
 public class ScreenTests
 {
-	static int Loads() { return Regex.Matches(Play.Trace.ToString(), "level 3 loaded").Count; }
-
 	[Fact]
 	public void TwoSecondsAfterDeathTheGameOverScreenShowsAndRestartLoadsAFreshRunAfterTheFadeOut()
 	{
@@ -19,16 +16,16 @@ public class ScreenTests
 		Assert.True(Play.Ads.BannerShown);
 		Assert.Equal(1, Play.Ads.InterstitialRequests);
 		run.Wait(1.9f);
-		Assert.Empty(Play.Texts());
+		Assert.Empty(Runner.TextsShowing());
 		run.Wait(0.2f);
 		string score = Play.Score.CurrentScore.ToString();
-		Assert.Equal(new[] { "NewHighscore", score, "Highscore: " + score }, Play.Texts());
+		Assert.Equal(new[] { "NewHighscore", score, "Highscore: " + score }, Runner.TextsShowing());
 		run.Tap(0.5f, 0.38f);
 		run.Wait(0.2f);
-		Assert.Equal(1, Loads());
-		Assert.Empty(Play.Texts());
+		Assert.Equal(1, Play.Loads());
+		Assert.Empty(Runner.TextsShowing());
 		run.Wait(0.3f);
-		Assert.Equal(2, Loads());
+		Assert.Equal(2, Play.Loads());
 		Assert.EndsWith("log: Ad banner hidden", Play.Trace.ToString().Split('\n').Where(l => l.Contains("log:")).Last().Trim());
 		run.Wait(1);
 		Assert.NotNull(Play.Knight);
@@ -138,7 +135,7 @@ public class ScreenTests
 			shook |= System.Math.Abs(camera.position.x - cameraX) > 0.05f;
 		}
 		Assert.True(shook);
-		Assert.Contains("150", Play.Texts());
+		Assert.Contains("150", Runner.TextsShowing());
 		Assert.Equal(cameraX, camera.position.x);
 	}
 }
