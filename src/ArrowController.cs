@@ -16,6 +16,7 @@ public class ArrowController : MonoBehaviour
 	private bool Shoot;
 	private bool ArrowShot;
 	private bool Deflected;
+	private bool Landed;
 	private Vector3 LastPosition;
 	private Vector3 CurrentPosition;
 	private Vector3 DeltaPosition;
@@ -112,8 +113,8 @@ public class ArrowController : MonoBehaviour
 			//If the game just unpaused
 			if(!StartedMoving)
 			{
-				//Move the arrow
-				rigidbody2D.isKinematic = false;
+				//Move the arrow, unless it is stuck in the ground
+				rigidbody2D.isKinematic = Landed;
 				// On the first unpaused step PausedVelocity is still zero, so this branch also
 				// runs once at the start of the game.
 				transform.rigidbody2D.velocity = PausedVelocity;
@@ -211,6 +212,7 @@ public class ArrowController : MonoBehaviour
 
 			//Freeze
 			rigidbody2D.isKinematic = true;
+			Landed = true;
 
 			//Kill collider
 			collider2D.enabled = false;
@@ -333,10 +335,10 @@ public class ArrowController : MonoBehaviour
 		//Set variables
 		bool AnimDone = false;
 		float AnimPercent = 0;
-		// The targets come from the scale at the time of the call. Both animations lerp against
-		// InitialScale on both axes.
-		NewScaleX = transform.localScale.x * 0.75f;
-		NewScaleY = (transform.localScale.y * 0.75f) * 0.75f;
+		// Shrinking targets the current scale shrunk, growing starts from the current scale. Both
+		// animations lerp against InitialScale on both axes.
+		NewScaleX = Shrink ? transform.localScale.x * 0.75f : transform.localScale.x;
+		NewScaleY = Shrink ? (transform.localScale.y * 0.75f) * 0.75f : transform.localScale.y;
 
 		//Animate until done
 		while(!AnimDone)

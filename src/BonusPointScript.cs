@@ -47,8 +47,8 @@ public class BonusPointScript : MonoBehaviour
 		//Gets current position
 		Currentposition = transform.position;
 
-		//Once it has landed start floating 
-		if(Landed)
+		//Once it has landed start floating, unless paused
+		if(Landed && PlayerPrefs.GetInt("Pause") == 0)
 		{
 			//Check to see if it has to float down
 			if(!FloatDown)
@@ -121,7 +121,8 @@ public class BonusPointScript : MonoBehaviour
 		{
 			//Load physics
 			GetComponent<Rigidbody2D>().velocity = Force;
-			GetComponent<Rigidbody2D>().isKinematic = false;
+			// A landed item stays kinematic.
+			GetComponent<Rigidbody2D>().isKinematic = Landed;
 			PauseOS = false;
 		}
 	}

@@ -148,10 +148,11 @@ public class CannonballController : MonoBehaviour
 	{
 		bool AnimDone = false;
 		float AnimPercent = 0;
-		// Target is 0.75 of the current scale. The change takes 100 frames at 0.01 each. Shrunk
-		// turns true at the start of a shrink but false only when growing finishes.
-		NewScaleX = transform.localScale.x * 0.75f;
-		NewScaleY = transform.localScale.y * 0.75f;
+		// A shrink targets 0.75 of the current scale, growing starts from the current scale. The
+		// change takes 100 frames at 0.01 each. Shrunk turns true at the start of a shrink but
+		// false only when growing finishes.
+		NewScaleX = Shrink ? transform.localScale.x * 0.75f : transform.localScale.x;
+		NewScaleY = Shrink ? transform.localScale.y * 0.75f : transform.localScale.y;
 		while(!AnimDone)
 		{
 			if(Shrink)

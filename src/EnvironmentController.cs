@@ -404,7 +404,7 @@ public class EnvironmentController : MonoBehaviour {
 		// Sending HillStage back to 0 makes the next call place another left slope, one step
 		// higher. Setting SecondLevelStart to -1 stops it firing again, since CurrentLength is
 		// never negative.
-		if (CurrentLength == SecondLevelStart) {
+		if (HillStage == 1 && CurrentLength == SecondLevelStart) {
 			HillStage = 0;
 			SecondLevelStart = -1;
 		}
@@ -623,12 +623,13 @@ public class EnvironmentController : MonoBehaviour {
 	public void SprintMode (bool Activated, float NewSprintSpeed) {
 		if (Activated) {
 			// The sprint bonus scales with the initial speed. Example: a multiplier of 0.5 on a
-			// base of 4 adds 2.
+			// base of 4 adds 2. A fade-out still running from the last sprint is stopped.
+			StopCoroutine("SprintSpeedDecrease");
 			SprintSpeed = InitialGroundSpeed * NewSprintSpeed;
 		} else {
 			RockSpawnChance = InitialRockSpawnChance;
 			
-			StartCoroutine(SprintSpeedDecrease());
+			StartCoroutine("SprintSpeedDecrease");
 		}
 	}
 

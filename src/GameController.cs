@@ -4,13 +4,15 @@ using System.Collections;
 public class GameController : MonoBehaviour {
 	private FadeController Fader;
 	private AdController adController;
+	private bool Exiting;
 	void Start () {
 		Fader = GameObject.FindGameObjectWithTag("Fader").GetComponent<FadeController>();
 		Fader.Fade(false);
 	}
 	
 	void Update () {
-		if (Input.GetKeyDown(KeyCode.Escape)) {
+		if (Input.GetKeyDown(KeyCode.Escape) && !Exiting) {
+			Exiting = true;
 			Fader.Fade(true);
 			StartCoroutine(WaitToExit());
 		}

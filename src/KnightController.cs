@@ -451,7 +451,8 @@ public class KnightController : MonoBehaviour {
 	}
 	public void FlameSprint(bool Activated) {
 		FlameSprintActivated = Activated;
-		StartCoroutine(FlameSprintAnimation());
+		// FlameSprint(false) only ends the running animation.
+		if (Activated) StartCoroutine(FlameSprintAnimation());
 
 	}
 	private IEnumerator FlameSprintAnimation() {
@@ -465,8 +466,8 @@ public class KnightController : MonoBehaviour {
 		PlayerPrefs.SetInt("Pause", 1);
 		while (TransistionProgress < 1) {
 			TransistionProgress += StepSize;
-			color.b += Mathf.Lerp(1,0,TransistionProgress);
-			color.g += color.b;
+			color.b = Mathf.Lerp(1,0,TransistionProgress);
+			color.g = color.b;
 			GetComponent<SpriteRenderer>().color = color;
 			yield return null;
 		}
@@ -488,8 +489,8 @@ public class KnightController : MonoBehaviour {
 		TransistionProgress = 0;
 		while (TransistionProgress < 1) {
 			TransistionProgress += StepSize;
-			color.b += Mathf.Lerp(0,1,TransistionProgress);
-			color.g += color.b;
+			color.b = Mathf.Lerp(0,1,TransistionProgress);
+			color.g = color.b;
 			GetComponent<SpriteRenderer>().color = color;
 			yield return null;
 		}

@@ -296,18 +296,17 @@ public class ObstacleController : MonoBehaviour
 		// Set text of level effect
 		NewLevelEffectCreated.guiText.text = "Level " + Levelnr;
 		// Timer for effect deletion
-		StartCoroutine(NewLevelEffectTimer());
+		StartCoroutine(NewLevelEffectTimer(NewLevelEffectCreated));
 	} // End of NewLevel
 	
 	
 	/// <summary>
-	/// Destroys whatever effect is current after 5 s, so an earlier timer can remove a newer label
-	/// early.
+	/// Destroys the effect it was started for after 5 s.
 	/// </summary>
-	IEnumerator NewLevelEffectTimer()
+	IEnumerator NewLevelEffectTimer(GameObject Effect)
 	{
 		yield return new WaitForSeconds(5);
-		Destroy (NewLevelEffectCreated);
+		Destroy (Effect);
 	} // End of NewLevelEffectTimer
 	
 	// ---------------------------------------------------- P o w e r u p s ----------------------------------------------------

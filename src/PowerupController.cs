@@ -35,8 +35,7 @@ public class PowerupController : MonoBehaviour
 		// Assign controller
 		soundcontroller = GameObject.FindGameObjectWithTag("SoundController").GetComponent<SoundController>();
 		
-		// The slots controller is not looked up in the menu scene, so a pickup there would have no
-		// slots script to call.
+		// The slots controller is not looked up in the menu scene, so a pickup there fills no slot.
 		if(Application.loadedLevelName != "S01 Menu")
 		{
 			PowerupSlotsScript = GameObject.FindGameObjectWithTag("PowerupSlots").GetComponent<PowerupSlotsController>();
@@ -98,7 +97,7 @@ public class PowerupController : MonoBehaviour
 		if (collider.gameObject.tag == "Player")
 		{
 			soundcontroller.PlaySound("PowerupGrab");
-			PowerupSlotsScript.ActivatePowerupSlot();
+			if (PowerupSlotsScript != null) PowerupSlotsScript.ActivatePowerupSlot();
 			Destroy(gameObject);
 		}
 	}

@@ -51,9 +51,10 @@ public class TouchController : MonoBehaviour {
 		}
 				
 		
-		// Android is excluded because Unity also reports touches there as mouse clicks, which
-		// would otherwise trigger a second action for the same tap.
-		if(Input.GetMouseButtonDown(0) && Application.platform != RuntimePlatform.Android)
+		// Touches are also reported as mouse clicks, which would otherwise trigger a second action
+		// for the same tap, so Android is excluded and elsewhere a click counts only when no touch
+		// came with it.
+		if(Input.GetMouseButtonDown(0) && Input.touchCount == 0 && Application.platform != RuntimePlatform.Android)
 		{
 			TouchPositionV3 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			TouchPositionV2 = new Vector2(TouchPositionV3.x,TouchPositionV3.y);

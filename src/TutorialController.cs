@@ -189,7 +189,7 @@ public class TutorialController : MonoBehaviour {
 		
 		if(PlayerPrefs.GetInt("Game Stage") == 2)
 		{
-			if(!ObjectFound)
+			if(!ObjectFound && GameObject.FindGameObjectWithTag("Arrow") != null)
 			{
 				FirstArrowScript = GameObject.FindGameObjectWithTag("Arrow").GetComponent<ArrowController>();
 			}
@@ -247,7 +247,7 @@ public class TutorialController : MonoBehaviour {
 		
 		if(PlayerPrefs.GetInt("Game Stage") == 3)
 		{
-			if(!ObjectFound)
+			if(!ObjectFound && GameObject.FindGameObjectWithTag("Cannonball") != null)
 			{
 				FirstCannonballScript = GameObject.FindGameObjectWithTag("Cannonball").GetComponent<CannonballController>();
 			}
@@ -303,7 +303,7 @@ public class TutorialController : MonoBehaviour {
 		}
 		if(PlayerPrefs.GetInt("Game Stage") == 4)
 		{
-			if(!ObjectFound)
+			if(!ObjectFound && GameObject.FindGameObjectWithTag("Powerup") != null)
 			{
 				FirstPowerupScript = GameObject.FindGameObjectWithTag("Powerup").GetComponent<PowerupController>();
 			}

@@ -14,19 +14,20 @@ public class FirstRunTests
 		string trace = Play.Trace.ToString();
 		foreach (string hint in new[] { "JumpHint", "DoubleJumpHint", "MovementHint", "RockHint", "ArrowHint", "CannonballHint", "PowerupHint", "PowerupButtonHint", "TutorialDoneHint" })
 			Assert.Contains(hint, trace);
+		Assert.DoesNotContain("error:", trace);
 		Assert.Contains("stage=7 pause=0 score=\"99\"", trace);
 		Assert.Contains("texts=[Level 1]", trace);
 		Assert.Contains("ArrowHitDeath", run.Sounds);
-		Assert.Contains("texts=[NewHighscore, 107, Highscore: 107]", trace);
+		Assert.Contains("texts=[NewHighscore, 119, Highscore: 119]", trace);
 		Assert.Contains("log: Ad interstitial requested (1)", trace);
 		Assert.Equal(2, Play.Loads());
 		Assert.Equal(7, PlayerPrefs.GetInt("Game Stage"));
-		Assert.Equal("107", PlayerPrefs.GetString("High Score"));
+		Assert.Equal("119", PlayerPrefs.GetString("High Score"));
 
 		Runner next = new Runner(new StringWriter());
 		next.Wait(1);
 		Assert.Empty(Runner.TextsShowing());
-		Assert.Equal(107, Play.Score.Highscore);
+		Assert.Equal(119, Play.Score.Highscore);
 		Assert.True(Play.Score.CurrentScore > 0);
 	}
 }

@@ -80,6 +80,36 @@ public class RunTests
 	}
 
 	[Fact]
+	public void TutorialStagesTwoToFourWaitWithoutErrorsForTheirFirstArrowCannonballAndPowerup()
+	{
+		Runner run = Play.Start(0);
+		run.Frame();
+		// Paused, as by the enlarging smoke: no shot is fired yet.
+		PlayerPrefs.SetInt("Pause", 1);
+		foreach (int stage in new[] { 2, 3, 4 })
+		{
+			PlayerPrefs.SetInt("Game Stage", stage);
+			run.Wait(0.1f);
+		}
+		Assert.DoesNotContain("error:", Play.Trace.ToString());
+	}
+
+	[Fact]
+	public void ASprintStartedWhileTheLastOneFadesOutKeepsItsSpeed()
+	{
+		Runner run = Play.Start(7);
+		Play.Quiet();
+		run.Frame();
+		Play.Environment.SprintMode(true, 3);
+		run.Wait(1);
+		Play.Environment.SprintMode(false, 3);
+		run.Wait(0.5f);
+		Play.Environment.SprintMode(true, 3);
+		run.Wait(2);
+		Assert.True(Play.Environment.GroundSpeed > 4 + 4 * 3);
+	}
+
+	[Fact]
 	public void AStoredStageOf7SkipsTheTutorialAndShowsThePauseButton()
 	{
 		Runner run = Play.Start(7);

@@ -163,10 +163,13 @@ public class ScoreTests
 		Assert.Equal(ids, picked);
 	}
 
-	[Fact]
-	public void ThePauseButtonHoldsEverythingAndResumesWhereItWas()
+	[Theory]
+	[InlineData(RuntimePlatform.Android)]
+	[InlineData(RuntimePlatform.IPhonePlayer)]
+	public void ThePauseButtonHoldsEverythingAndResumesWhereItWas(RuntimePlatform platform)
 	{
 		Runner run = Play.Start(7);
+		Application.platform = platform;
 		Play.Quiet();
 		run.Wait(0.5f);
 		Rigidbody2D arrow = Play.Shoot(true, Play.View(1, 0).x - 1, 2.5f, false).GetComponentInChildren<Rigidbody2D>();
@@ -194,5 +197,30 @@ public class ScoreTests
 		Assert.Equal(flying.x, arrow.velocity.x, 2);
 		Assert.True(tile.position.x < tileX);
 		Assert.Equal(knightY, knight.position.y, 2);
+	}
+
+	[Fact]
+	public void ALandedArrowAndBonusStayOnTheGroundThroughAPause()
+	{
+		Runner run = Play.Start(7);
+		Play.Quiet();
+		run.Frame();
+		Play.Obstacles.SpawnMegaBonus();
+		Rigidbody2D arrow = Play.Shoot(true, Play.View(1, 0).x - 1, -1, false).GetComponentInChildren<Rigidbody2D>();
+		Rigidbody2D bonus = null;
+		for (int frame = 0; frame < 300 && !(arrow.isKinematic && bonus != null && bonus.isKinematic); frame++)
+		{
+			run.Frame();
+			bonus = Engine.Live<BonusPointScript>().Single().rigidbody2D;
+		}
+		float arrowY = arrow.transform.position.y;
+		int landings = run.Sounds.Count(s => s == "ArrowHitGround");
+		run.Tap(0.94f, 0.1f);
+		run.Wait(0.5f);
+		run.Tap(0.94f, 0.1f);
+		run.Wait(1.5f);
+		Assert.Equal(arrowY, arrow.transform.position.y, 2);
+		Assert.True(bonus.isKinematic);
+		Assert.Equal(landings, run.Sounds.Count(s => s == "ArrowHitGround"));
 	}
 }

@@ -98,7 +98,9 @@ public class ScreenTests
 		Assert.Contains(Play.Knight.GetComponentsInChildren<SpriteRenderer>(), r => r.name == "SpeedFlame(Clone)");
 		Assert.True(Play.Environment.GroundSpeed > 40);
 		Play.Knight.FlameSprint(false);
-		run.Wait(5);
+		run.Wait(1.8f);
+		Assert.True(Play.Knight.GetComponent<SpriteRenderer>().color.g > 0.5f, "the colour fades back");
+		run.Wait(3.2f);
 		Assert.False(Play.Damage.Immortal);
 		Assert.DoesNotContain(Play.Knight.GetComponentsInChildren<SpriteRenderer>(), r => r.name == "SpeedFlame(Clone)");
 		Assert.True(Play.Environment.GroundSpeed < 10);

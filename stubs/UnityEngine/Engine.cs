@@ -174,6 +174,12 @@ namespace UnityEngine
 			return co;
 		}
 
+		internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+		{
+			foreach (Coroutine co in coroutines)
+				if (co.owner == owner && co.methodName == methodName) co.done = true;
+		}
+
 		// Runs to the next yield: WaitForSeconds resumes after that much game time, anything else
 		// next frame.
 		static void Advance(Coroutine co)

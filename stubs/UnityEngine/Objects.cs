@@ -142,14 +142,20 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 0).Invoke(this, null));
+			Coroutine co = StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 0).Invoke(this, null));
+			co.methodName = methodName;
+			return co;
 		}
+
+		/// <summary>Stops this script's coroutines that were started by this method name.</summary>
+		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
 	}
 
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
+		internal string methodName;
 		internal double wakeTime;
 		internal int lastFrame;
 		internal bool done;
