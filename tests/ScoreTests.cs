@@ -207,12 +207,8 @@ public class ScoreTests
 		run.Frame();
 		Play.Obstacles.SpawnMegaBonus();
 		Rigidbody2D arrow = Play.Shoot(true, Play.View(1, 0).x - 1, -1, false).GetComponentInChildren<Rigidbody2D>();
-		Rigidbody2D bonus = null;
-		for (int frame = 0; frame < 300 && !(arrow.isKinematic && bonus != null && bonus.isKinematic); frame++)
-		{
-			run.Frame();
-			bonus = Engine.Live<BonusPointScript>().Single().rigidbody2D;
-		}
+		Rigidbody2D bonus = Engine.Live<BonusPointScript>().Single().rigidbody2D;
+		for (int frame = 0; frame < 300 && !(arrow.isKinematic && bonus.isKinematic); frame++) run.Frame();
 		float arrowY = arrow.transform.position.y;
 		int landings = run.Sounds.Count(s => s == "ArrowHitGround");
 		run.Tap(0.94f, 0.1f);

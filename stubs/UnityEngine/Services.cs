@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public enum KeyCode { A, D, W, Escape }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
+	public enum RuntimePlatform { Android, IPhonePlayer }
 
 	public struct Touch
 	{
